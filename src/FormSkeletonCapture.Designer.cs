@@ -133,6 +133,7 @@ namespace WindowsFormsApplication1 {
             textBoxDirectoryPath.Name = "textBoxDirectoryPath";
             textBoxDirectoryPath.Size = new System.Drawing.Size(233, 20);
             textBoxDirectoryPath.TabIndex = 8;
+            textBoxDirectoryPath.Leave += new System.EventHandler(this.textBoxDirectoryPath_Leave);
             // 
             // labelDirectory
             // 

@@ -229,13 +229,11 @@ namespace WindowsFormsApplication1 {
                 this.textBoxFileName.Text + ".data");
 
             // The header needs the final line count, so it is prepended only at save time.
-            this.lines =
+            sw.WriteLine(
                 "#objectKey messif.objects.keys.AbstractObjectKey " +
                 this.textBoxFileName.Text + "\n" +
                 this.lineCounter.ToString() + "; mcdr.objects.ObjectMocapPose\n" +
-                this.lines;
-
-            sw.WriteLine(this.lines);
+                this.lines);
 
             sw.Close();
 
