@@ -45,7 +45,7 @@ public class FormSkeletonCaptureTests : IDisposable {
     }
 
     public void Dispose() {
-        form?.Dispose();
+        form?.Close();
         Directory.Delete(directory, true);
     }
 
@@ -126,7 +126,7 @@ public class FormSkeletonCaptureTests : IDisposable {
         Assert.False(Find<TextBox>("textBoxFileName").Enabled);
         Assert.Equal("01", Find<TextBox>("textBoxFileName").Text);
         Assert.Equal("C:\\temp\\", Find<TextBox>("textBoxDirectoryPath").Text);
-        form.Dispose();
+        form.Close();
 
         Start(null);
         Assert.Equal("No Kinect: KINECT_RECORDING names no recording.", Find<Label>("labelSensorInfo").Text);
