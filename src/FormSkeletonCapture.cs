@@ -119,9 +119,9 @@ namespace WindowsFormsApplication1 {
 
                         foreach (KeyValuePair<JointType, Joint> joint in body.Joints) {
                             lineParts[Convert.ToInt32(joint.Key)] =
-                                joint.Value.Position.X.ToString() + ", " +
-                                joint.Value.Position.Y.ToString() + ", " +
-                                joint.Value.Position.Z.ToString();
+                                joint.Value.Position.X.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", " +
+                                joint.Value.Position.Y.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", " +
+                                joint.Value.Position.Z.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         }
                         // Fields are joined with "; " and there is no trailing separator.
                         for (int i = 0; i < lineParts.Length; i++) {

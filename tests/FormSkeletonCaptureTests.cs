@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -20,7 +21,7 @@ public class FormSkeletonCaptureTests : IDisposable {
     // colour adds a line but no image, and the last frame, which has no body frame, marks the end.
     private const string Recording =
         "img.png|\n" +
-        "img.png|5 tracked 1,2,3 4,5,6|7 tracked 9,9,9\n" +
+        "img.png|5 tracked 1.5,2,3 4,5,6|7 tracked 9,9,9\n" +
         "img.png|7 tracked 9,9,9|5 untracked\n" +
         "-|5 tracked -1,0,2\n" +
         "img.png|5 tracked 7,8,9\n" +
@@ -28,6 +29,7 @@ public class FormSkeletonCaptureTests : IDisposable {
         "img.png\n";
 
     private readonly string directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+    private readonly CultureInfo culture = CultureInfo.CurrentCulture;
     private FormSkeletonCapture form;
 
     public FormSkeletonCaptureTests() {
@@ -46,6 +48,7 @@ public class FormSkeletonCaptureTests : IDisposable {
 
     public void Dispose() {
         form?.Close();
+        CultureInfo.CurrentCulture = culture;
         Directory.Delete(directory, true);
     }
 
@@ -56,7 +59,7 @@ public class FormSkeletonCaptureTests : IDisposable {
     private static string Expected(string name) {
         return "#objectKey messif.objects.keys.AbstractObjectKey " + name + "\n" +
             "4; mcdr.objects.ObjectMocapPose\n" +
-            Line("1, 2, 3", "4, 5, 6") + Line("-1, 0, 2") + Line("7, 8, 9") + Line("1, 1, 1") + "\n";
+            Line("1.5, 2, 3", "4, 5, 6") + Line("-1, 0, 2") + Line("7, 8, 9") + Line("1, 1, 1") + "\n";
     }
 
     private T Find<T>(string name) where T : Control {
@@ -136,6 +139,8 @@ public class FormSkeletonCaptureTests : IDisposable {
 
     [Fact]
     public void CaptureStopAndSaveWriteTheLockedPersonsFramesAndVideo() {
+        // The file keeps decimal points where the culture writes commas.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Start(directory + "recording.txt");
         Play();
         Find<Button>("buttonStop").PerformClick();
