@@ -47,7 +47,7 @@ namespace WindowsFormsApplication1 {
             this.buttonStop.Enabled = isKinectAvailable && isKinectRunning;
             this.textBoxFileName.Enabled = !isKinectRunning;
             this.textBoxDirectoryPath.Enabled = !isKinectRunning;
-            this.buttonSave.Enabled = !isKinectRunning;
+            this.buttonSave.Enabled = isKinectAvailable && !isKinectRunning;
 
             this.labelStatus.Text = "Status: ";
             if (isKinectRunning) {
@@ -65,6 +65,9 @@ namespace WindowsFormsApplication1 {
             // Start.
             this.capturedPersonID = -1;
             this.lines = "";
+            foreach (Bitmap image in this.images) {
+                image.Dispose();
+            }
             this.images = new List<Bitmap>();
             this.lineCounter = 0;
             this.videoFrameCounter = 0;
@@ -80,6 +83,7 @@ namespace WindowsFormsApplication1 {
 
         private void KinectAllFramesReady(System.Object sender, MultiSourceFrameArrivedEventArgs e) {
             MultiSourceFrame reference = e.FrameReference.AcquireFrame();
+            if (reference == null) return;
 
             // One body frame
             using (BodyFrame bodyFrame = reference.BodyFrameReference.AcquireFrame()) {
@@ -214,7 +218,7 @@ namespace WindowsFormsApplication1 {
                 this.labelSensorInfo.Text = "Kinect device is connected";
             }
             catch (System.Exception ex) {
-                // If setup fails, kinectSensor may stay null, which leaves Start and Stop
+                // If setup fails, kinectSensor may stay null, which leaves Start, Stop and Save
                 // disabled.
                 this.labelSensorInfo.Text = ex.Message;
             }
