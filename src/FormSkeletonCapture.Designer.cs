@@ -230,7 +230,7 @@ namespace WindowsFormsApplication1 {
             Controls.Add(panel2);
             Name = "FormSkeletonCapture";
             Text = "Kinect Skeleton Capture Application";
-            Activated += new System.EventHandler(Form1_Activated);
+            Activated += new System.EventHandler(FormSkeletonCapture_Activated);
             FormClosed += new System.Windows.Forms.FormClosedEventHandler(FormSkeletonCapture_FormClosed);
             panel1.ResumeLayout(false);
             panel1.PerformLayout();

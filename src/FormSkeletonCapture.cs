@@ -198,7 +198,7 @@ namespace WindowsFormsApplication1 {
 
         private bool alreadyActivated = false;
         private int videoFrameCounter = 0;
-        private void Form1_Activated(Object sender, EventArgs e) {
+        private void FormSkeletonCapture_Activated(Object sender, EventArgs e) {
             // Activated fires every time the form gains focus, and this guard makes the sensor
             // setup run only once.
             if (this.alreadyActivated) return;
