@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Forms;
-using WindowsFormsApplication1;
 using System.Drawing;
 
 namespace WindowsFormsApplication1 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows;
 using System.Windows.Forms;
-using WindowsFormsApplication1;
 using Accord.Video.FFMPEG;
 using Microsoft.Kinect;
 
@@ -143,7 +142,6 @@ namespace WindowsFormsApplication1 {
                             // Only every second colour frame is kept, which halves the rate to
                             // match the 15 fps video written by Save.
                             if (videoFrameCounter % 2 == 0) {
-                                FrameDescription fd = color_frame.FrameDescription;
                                 int w = color_frame.FrameDescription.Width;
                                 int h = color_frame.FrameDescription.Height;
                                 int reducedWidth = w / reduceCoef;
@@ -158,7 +156,6 @@ namespace WindowsFormsApplication1 {
                                                                 * (System.Windows.Media.PixelFormats.Bgra32.BitsPerPixel) / 8];
 
                                 int channelCount = 4;
-                                int reduceRatio = pixels.Length / reducedPixels.Length;
                                 for (int i = 0; i < reducedPixels.Length; i++) {
                                     int pixel = i / channelCount;
                                     int channel = i % channelCount;

@@ -13,8 +13,7 @@ namespace WindowsFormsApplication1 {
             // constructed after them.
             System.Windows.Forms.Application.EnableVisualStyles();
             System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
-            var form = new FormSkeletonCapture();
-            System.Windows.Forms.Application.Run(form);
+            System.Windows.Forms.Application.Run(new FormSkeletonCapture());
         }
     }
 }
